@@ -54,6 +54,38 @@ namespace Infragistics.Shared
 
 		#endregion // InProgress
 
+		#region IncrementInProgress
+
+		/// <summary>
+		/// Raises the in-progress count of the specified event; call it when the event starts firing.
+		/// </summary>
+		/// <param name="eventIndex">Specifies the event index</param>
+		protected void IncrementInProgress( int eventIndex )
+		{
+			if( eventIndex < 0 || eventIndex >= this.inProgressCount.Length )
+				throw new ArgumentOutOfRangeException( SR.GetString("LE_ArgumentOutOfRangeException_6"),SR.GetString("LE_ArgumentOutOfRangeException_6") ); 
+
+			this.inProgressCount[ eventIndex ]++;
+		}
+
+		#endregion // IncrementInProgress
+
+		#region DecrementInProgress
+
+		/// <summary>
+		/// Lowers the in-progress count of the specified event; call it when the event has fired.
+		/// </summary>
+		/// <param name="eventIndex">Specifies the event index</param>
+		protected void DecrementInProgress( int eventIndex )
+		{
+			if( eventIndex < 0 || eventIndex >= this.inProgressCount.Length )
+				throw new ArgumentOutOfRangeException( SR.GetString("LE_ArgumentOutOfRangeException_7"),SR.GetString("LE_ArgumentOutOfRangeException_7") ); 
+
+			this.inProgressCount[ eventIndex ]--;
+		}
+
+		#endregion // DecrementInProgress
+
 		#region IsEnabled
 
 		/// <summary>
