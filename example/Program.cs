@@ -7,6 +7,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using Infragistics.Shared;
 using Infragistics.Win;
+using Infragistics.Win.CalcEngine;
 
 namespace Example
 {
@@ -64,6 +65,9 @@ namespace Example
 		private Sample sample = new Sample();
 		private DropDownListBox keys;
 		private Label chosen = new Label();
+		private RefBase cell = (RefBase)new Sheet().CreateReference("//book/Sales(2)/Total");
+		private TextBox formula = new TextBox();
+		private Label result = new Label();
 
 		public MainForm()
 		{
@@ -86,7 +90,37 @@ namespace Example
 			this.chosen.SetBounds(400, 96, 232, 20);
 			this.chosen.Text = "Chosen: (none)";
 
-			this.Controls.AddRange(new Control[] { grid, this.keys, this.chosen });
+			Label prompt = new Label();
+			prompt.SetBounds(400, 136, 232, 20);
+			prompt.Text = "Reference from " + this.cell.AbsoluteName + ":";
+			this.formula.SetBounds(400, 158, 232, 20);
+			this.formula.KeyDown += new KeyEventHandler(this.OnFormulaKeyDown);
+			this.result.SetBounds(400, 186, 232, 226);
+
+			this.Controls.AddRange(new Control[] { grid, this.keys, this.chosen, prompt, this.formula, this.result });
+		}
+
+		// A reference, or two joined by " : " for a range, read from the cell //book/Sales(2)/Total.
+		private void OnFormulaKeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode != Keys.Enter)
+				return;
+
+			string text = this.formula.Text;
+			int colon = text.IndexOf(" : ");
+			IUltraCalcReference found = colon < 0 ? this.cell.CreateReference(text)
+				: this.cell.CreateRange(text.Substring(0, colon), text.Substring(colon + 3));
+
+			if (found is UltraCalcReferenceError)
+			{
+				this.result.Text = ((UltraCalcReferenceError)found).Message;
+				return;
+			}
+
+			string lines = "";
+			foreach (RefBase element in found is RefRange ? (IEnumerable)found : new object[] { found })
+				lines += element.AbsoluteName + " = " + element.Value.Value + Environment.NewLine;
+			this.result.Text = lines;
 		}
 
 		private void OnKeyClick(object sender, EventArgs e)
