@@ -56,6 +56,8 @@ namespace Infragistics.Shared.Tests
 			Assert.Contains("by number", Error(Cell.CreateReference("Amount(first)")));
 			Assert.Contains("no row 4", Error(Cell.CreateReference("Amount(+2)")));
 			Assert.Contains("cannot be read", Error(Cell.CreateReference("Amount(1")));
+			Assert.Contains("parent step cannot have the scope", Error(Cell.CreateReference("..(1)/Amount")));
+			Assert.Contains("explicit \".\"", Error(Cell.CreateReference("./Amount")));
 			Assert.Contains("\"shop\" is not found", Error(Cell.CreateReference("//shop/Sales")));
 		}
 

@@ -46,31 +46,29 @@ namespace Infragistics.Win.CalcEngine {
                 tuples.Add(new RefTuple(tuple));
         }
 
+        // a step is "..", "." or a name, each with an optional scope in parentheses
         private static RefTuple ParseTuple(string step, string reference) {
-            if (step == "..")
-                return new RefTuple(RefTuple.RefType.Parent, step, RefTuple.RefScope.Any, 0, null);
-            if (step == ".")
-                return new RefTuple(RefTuple.RefType.ExplicitThis, step, RefTuple.RefScope.Any, 0, null);
-
             int open = step.IndexOf('(');
             string name = open < 0 ? step : step.Substring(0, open).Trim();
             if (name.Length == 0 || name.IndexOf(')') >= 0 || (open >= 0 && !step.EndsWith(")")))
                 throw new UltraCalcException(SR.GetString("Error_RefParse", reference, step));
+            RefTuple.RefType type = name == ".." ? RefTuple.RefType.Parent :
+                (name == "." ? RefTuple.RefType.ExplicitThis : RefTuple.RefType.Identifier);
             if (open < 0)
-                return new RefTuple(RefTuple.RefType.Identifier, name, RefTuple.RefScope.Any, 0, null);
+                return new RefTuple(type, name, RefTuple.RefScope.Any, 0, null);
 
             string scope = step.Substring(open + 1, step.Length - open - 2).Trim();
             int index;
             if (scope == "*")
-                return new RefTuple(RefTuple.RefType.Identifier, name, RefTuple.RefScope.All, 0, null);
+                return new RefTuple(type, name, RefTuple.RefScope.All, 0, null);
             if (scope.Length == 0)
-                return new RefTuple(RefTuple.RefType.Identifier, name, RefTuple.RefScope.SummaryValue, 0, null);
+                return new RefTuple(type, name, RefTuple.RefScope.SummaryValue, 0, null);
             if (int.TryParse(scope, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out index)) {
                 RefTuple.RefScope indexScope = (scope[0] == '+' || scope[0] == '-') ?
                     RefTuple.RefScope.RelativeIndex : RefTuple.RefScope.Index;
-                return new RefTuple(RefTuple.RefType.Identifier, name, indexScope, index, null);
+                return new RefTuple(type, name, indexScope, index, null);
             }
-            return new RefTuple(RefTuple.RefType.Identifier, name, RefTuple.RefScope.Identifier, 0, scope);
+            return new RefTuple(type, name, RefTuple.RefScope.Identifier, 0, scope);
         }
 
         public int TupleCount {

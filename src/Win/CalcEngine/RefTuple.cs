@@ -92,7 +92,7 @@ namespace Infragistics.Win.CalcEngine {
         // same kind of step naming the same element (names compare without regard to case)
         public bool IsSameIdentifier(RefTuple tuple) {
             return tuple != null && type == tuple.type &&
-                   (type != RefType.Identifier || string.Compare(name, tuple.name, true, CultureInfo.InvariantCulture) == 0);
+                   string.Compare(name, tuple.name, true, CultureInfo.InvariantCulture) == 0;
         }
 
         // the same element with the same scope
@@ -121,12 +121,6 @@ namespace Infragistics.Win.CalcEngine {
         }
 
         public override string ToString() {
-            switch (type) {
-                case RefType.Parent:
-                    return "..";
-                case RefType.ExplicitThis:
-                    return ".";
-            }
             switch (scope) {
                 case RefScope.All:
                     return name + "(*)";
