@@ -117,10 +117,12 @@ namespace Infragistics.Win.CalcEngine {
             return false;
         }
 
-        // Makes this parser otherRP read in the context of baseRP. When inheritScopes is true and both
-        // are fully qualified, each step of otherRP without a scope that names the same element as
-        // baseRP's step at the same place takes that step's scope, up to the first step where the two
-        // part; when it is false, or either is not fully qualified, this becomes a copy of otherRP.
+        /// <summary>
+        /// Makes this parser otherRP read in the context of baseRP. When inheritScopes is true and both
+        /// are fully qualified, each step of otherRP without a scope that names the same element as
+        /// baseRP's step at the same place takes that step's scope, up to the first step where the two
+        /// part; when it is false, or either is not fully qualified, this becomes a copy of otherRP.
+        /// </summary>
         public void Merge(RefParser baseRP, RefParser otherRP, bool inheritScopes) {
             CopyFrom(otherRP);
             if (!inheritScopes || !baseRP.IsFullyQualified || !IsFullyQualified)
@@ -140,10 +142,12 @@ namespace Infragistics.Win.CalcEngine {
             }
         }
 
-        // Turns the absolute indices of this reference into indices relative to inRP's: where a step
-        // names the same element at the same place as inRP's and both give an index, it becomes a
-        // relative index holding the difference. With allIndices false only the steps at inRP's own
-        // index are marked (as "(+0)"); with true, every such step is.
+        /// <summary>
+        /// Turns the absolute indices of this reference into indices relative to inRP's: where a step
+        /// names the same element at the same place as inRP's and both give an index, it becomes a
+        /// relative index holding the difference, up to the first step where the two part. With
+        /// allIndices false only the steps at inRP's own index are marked (as "(+0)"); with true, every such step is.
+        /// </summary>
         public void MarkRelativeIndices(RefParser inRP, bool allIndices) {
             for (int i = 0; i < TupleCount && i < inRP.TupleCount; i++) {
                 RefTuple tuple = this[i];
