@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
@@ -41,6 +42,21 @@ namespace Example
 		void IList.RemoveAt(int index) { this.InternalRemoveAt(index); }
 	}
 
+	// Mono's CollectionEditor adds whatever CreateInstance returns, even the null that stands for
+	// Cancel in the key dialog; an exception is what it skips, showing its message.
+	public class ColumnsEditor : KeyedSubObjectsCollectionBase.KeyedSubObjectsCollectionEditor
+	{
+		public ColumnsEditor(Type type) : base(type) { }
+
+		protected override object CreateInstance(Type itemType)
+		{
+			object column = base.CreateInstance(itemType);
+			if (column == null)
+				throw new CheckoutException("No column was added.");
+			return column;
+		}
+	}
+
 	// The object shown in the property grid.
 	public class Sample
 	{
@@ -55,7 +71,7 @@ namespace Example
 		[Editor(typeof(FlagsEnumUITypeEditor), typeof(UITypeEditor))]
 		public FontStyle Style { get; set; } = FontStyle.Bold;
 
-		[Editor(typeof(KeyedSubObjectsCollectionBase.KeyedSubObjectsCollectionEditor), typeof(UITypeEditor))]
+		[Editor(typeof(ColumnsEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(ExpandableCollectionConverter))]
 		public Columns Columns { get { return this.columns; } }
 	}
