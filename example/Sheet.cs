@@ -81,10 +81,10 @@ namespace Example
 			if (this.kind != Kind.Book || !buildRP.IsFullyQualified)
 				return base.BuildReference(buildRP, forceDataRef);
 
+			if (!Is(buildRP[0].Name, "book"))
+				return this.Missing(buildRP[0].Name);
 			IEnumerator tuples = buildRP.GetEnumerator();
 			tuples.MoveNext();
-			if (!Is(((RefTuple)tuples.Current).Name, "book"))
-				return this.Missing(((RefTuple)tuples.Current).Name);
 			return this.RefLoop(this, tuples, forceDataRef);
 		}
 
