@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -105,6 +106,15 @@ namespace Infragistics.Shared.Tests
 			Assert.False(props[1].ShouldSerializeValue(null));
 
 			Assert.Null(new ExpandableCollectionConverter().GetProperties(null, new Items(), null));
+
+			// null items get no entry, in a list and in a plain collection
+			Item one = new Item("One");
+			foreach (ICollection withNull in new ICollection[] { new ArrayList { null, one }, new Queue(new object[] { null, one }) })
+			{
+				props = new ExpandableCollectionConverter().GetProperties(null, withNull, null);
+				Assert.Equal(1, props.Count);
+				Assert.Same(one, props.Find("1 - Item", false).GetValue(null));
+			}
 		}
 	}
 }

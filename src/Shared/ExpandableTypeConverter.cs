@@ -100,6 +100,9 @@ namespace Infragistics.Shared
 				}
 			}
 
+			// null items got no descriptor, so leave their slots out
+			props = Array.FindAll(props, prop => null != prop);
+
 			propertyCollection = new PropertyDescriptorCollection(props);
 
 			return propertyCollection;
