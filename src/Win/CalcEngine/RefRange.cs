@@ -146,24 +146,24 @@ namespace Infragistics.Win.CalcEngine {
                 outRP = normalizedRP;
                 return;
             }
-            RefTuple i = normalizedRP[normalizedRP.TupleCount - 2];
-            RefTuple.RefScope scope = i.Scope;
+            RefTuple scopeTuple = normalizedRP[normalizedRP.TupleCount - 2];
+            RefTuple.RefScope scope = scopeTuple.Scope;
             switch (scope) {
                 case RefTuple.RefScope.Index:
                     if (normalizedRP.LastTuple.Scope == RefTuple.RefScope.Index) {
-                        i.ScopeIndex = normalizedRP.LastTuple.ScopeIndex;
+                        scopeTuple.ScopeIndex = normalizedRP.LastTuple.ScopeIndex;
                         normalizedRP.LastTuple.Scope = RefTuple.RefScope.Any;
                     }
                     break;
                 case RefTuple.RefScope.Any:
                     if (normalizedRP.LastTuple.Scope == RefTuple.RefScope.Index) {
-                        i.Scope = RefTuple.RefScope.Index;
-                        i.ScopeIndex = normalizedRP.LastTuple.ScopeIndex;
+                        scopeTuple.Scope = RefTuple.RefScope.Index;
+                        scopeTuple.ScopeIndex = normalizedRP.LastTuple.ScopeIndex;
                         normalizedRP.LastTuple.Scope = RefTuple.RefScope.Any;
                     }
                     break;
                 default:
-                    throw new UltraCalcException(SR.GetString("Error_RangeNormalizeScope", i.ToString(), normalizedRP.LastTuple.ToString()));
+                    throw new UltraCalcException(SR.GetString("Error_RangeNormalizeScope", scopeTuple.ToString(), normalizedRP.LastTuple.ToString()));
            }
            outRP = normalizedRP;
         }
