@@ -152,11 +152,11 @@ namespace Infragistics.Win.CalcEngine {
 
                     // this should never be used, but just in case
                     case (RefTuple.RefType.ExplicitThis):
-                        string str2 = SR.GetString("Error_ExplicitThis",
+                        string explicitThisMessage = SR.GetString("Error_ExplicitThis",
                                                         this.GetType().ToString() + " " + ElementName);
 
                         return new UltraCalcReferenceError
-                               (null, str2 );
+                               (null, explicitThisMessage );
                         
                     // named reference
                     case (RefTuple.RefType.Identifier):
@@ -168,11 +168,11 @@ namespace Infragistics.Win.CalcEngine {
                                 if (tuple.Last) {
                                     result = tempBaseRef.FindAll(tuple.Name);
                                 } else {
-                                    string str3 = SR.GetString("Error_ScopeAllNotLast", 
+                                    string scopeAllMessage = SR.GetString("Error_ScopeAllNotLast", 
                                                                 this.GetType().ToString() + " " + ElementName,
                                                                 tuple.Name);
                                     return new UltraCalcReferenceError
-                                        (null, str3);
+                                        (null, scopeAllMessage);
                                 }
                                 break;
                             case (RefTuple.RefScope.SummaryValue) :
@@ -190,19 +190,19 @@ namespace Infragistics.Win.CalcEngine {
                                                                tuple.ScopeIndex, true);
                                 break;
                             default:
-                                string str4 = SR.GetString("Error_UnknownScope", 
+                                string unknownScopeMessage = SR.GetString("Error_UnknownScope", 
                                                                 this.GetType().ToString() + " " + ElementName,
                                                                 tuple.Scope);
                                 return new UltraCalcReferenceError
-                                    (null, str4 );
+                                    (null, unknownScopeMessage );
                         }
                         break;
                     default:
-                        string str5 = SR.GetString("Error_UnknownRefType",
+                        string unknownTypeMessage = SR.GetString("Error_UnknownRefType",
                                                         this.GetType().ToString() + " " + ElementName,
                                                         tuple.Type);
                         return new UltraCalcReferenceError
-                               ( null, str5 );
+                               ( null, unknownTypeMessage );
                 }
                 if (forceDataRef && !result.IsDataReference &&
                     ! (result is UltraCalcReferenceError) ) {
@@ -423,8 +423,7 @@ namespace Infragistics.Win.CalcEngine {
             }
            
             if (checkRP != null) {
-                RefParser thisRP = this.ParsedReference;
-                return thisRP.Contains(checkRP);
+                return this.ParsedReference.Contains(checkRP);
             }
             return false;
         }
@@ -446,8 +445,7 @@ namespace Infragistics.Win.CalcEngine {
             }
 
             if (checkRP != null) {
-                RefParser thisRP = this.ParsedReference;
-                return thisRP.IsSubset(checkRP);
+                return this.ParsedReference.IsSubset(checkRP);
             }
             return false;
         }
