@@ -41,8 +41,6 @@ namespace Infragistics.Shared
 		/// <returns>A collection containing the properties of the converted value.</returns>
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			PropertyDescriptorCollection propertyCollection = null;
-
 			ICollection items = value as ICollection;
 
 			// if the collection is empty then there is nothing to return
@@ -103,9 +101,7 @@ namespace Infragistics.Shared
 			// null items got no descriptor, so leave their slots out
 			props = Array.FindAll(props, prop => null != prop);
 
-			propertyCollection = new PropertyDescriptorCollection(props);
-
-			return propertyCollection;
+			return new PropertyDescriptorCollection(props);
 		}
 
 		/// <summary>
