@@ -543,7 +543,7 @@ namespace Infragistics.Shared
 				}
 				else
 				{
-					if ( 0 == string.Compare( ((IKeyedSubObject)this.GetItem(i)).Key, key, true, CultureInfo.CurrentCulture ) )
+					if ( 0 == string.Compare( obj.Key, key, true, CultureInfo.CurrentCulture ) )
 					{
 						return i;
 					}
